@@ -1,0 +1,10 @@
+namespace Inventory.Scripts.Data.Enums
+{
+    public enum ItemType
+    {
+        Loot,
+        Enchantment,
+        Blueprint,
+        RealityFragment
+    }
+}

@@ -1,0 +1,6 @@
+public enum StoreyVariation
+{
+    Bottom,
+    Middle,
+    Top
+}

@@ -1,0 +1,8 @@
+public enum WallVariation
+{
+    Wall,
+    Window,
+    Door,
+    InteriorWall,
+    FlatRoof
+}

@@ -1,0 +1,6 @@
+public enum WorldState
+{
+    None,
+    Overworld,   // Mundo TOP
+    Underworld   // Mundo BOTTOM
+}

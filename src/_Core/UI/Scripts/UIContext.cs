@@ -1,0 +1,9 @@
+namespace _Core.UI.Scripts
+{
+    public enum UIContext
+    {
+        Hud,
+        Book,
+        None
+    }
+}
