@@ -4,6 +4,7 @@ using Unity.Behavior;
 using Action = Unity.Behavior.Action;
 using Unity.Properties;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 [Serializable, GeneratePropertyBag]
 [NodeDescription(name: "Orbit", 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Unity.Behavior;
+using Unity.Properties;
 using UnityEngine;
 using Action = Unity.Behavior.Action;
 

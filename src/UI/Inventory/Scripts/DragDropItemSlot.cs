@@ -1,5 +1,5 @@
 using Inventory.Scripts.Inventory;
-using Inventory.Scripts.SO;
+using Inventory.Scripts.ScriptableObjects;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System;
 using _Core.Scripts;
-using Inventory.Scripts.SO;
+using Inventory.Scripts.ScriptableObjects;
 using Inventory.Scripts.UI;
 using UnityEngine;
 using UnityEngine.InputSystem;

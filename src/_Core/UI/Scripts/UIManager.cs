@@ -1,5 +1,4 @@
 using _Core.Scripts;
-using _Core.Scripts.Underworld;
 using UI.Book.Scripts;
 using Unity.Cinemachine;
 using UnityEngine;

@@ -51,7 +51,18 @@ public class MuseumDisplay : MonoBehaviour
     public GameObject Item
     {
         get => _item;
-        set { }
+        set
+        {
+            if (_item) Destroy(_item);
+
+            _item = value ? Instantiate(value, spawnPoint.position, spawnPoint.rotation, spawnPoint) : null;
+            tmpName.text = value ? value.name : "";
+
+            if (_item && useBoundingBox)
+            {
+                AdjustPositionToBottom(_item, spawnPoint.position);
+            }
+        }
     }
 }
 }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Flankpoint : MonoBehaviour
+{
+    public float flankValue;
+}
