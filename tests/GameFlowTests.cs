@@ -13,7 +13,7 @@ public class GameFlowTests : EngineTest
 {
     private static GameObject BuildPlayer()
     {
-        var player = Inactive("Player");
+        var player = Scenes.Inactive("Player");
         player.tag = "Player";
         var stats = player.AddComponent<PlayerStats>();
         player.AddComponent<ManaManager>().With("_stats", stats);

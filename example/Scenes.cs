@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using Audio;
+using Audio.ScriptableObjects;
+using FMODUnity;
+using Player.Scripts.Health;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Builds what the game's scenes and prefabs hold; scenes are engine assets, so these stand in for them.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>A new object, inactive until it is set up, as a scene is loaded before it wakes.</summary>
+    public static GameObject Inactive(string name, Transform parent = null)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    /// <summary>A prefab: kept under an inactive holder, so it gets no messages.</summary>
+    public static GameObject Prefab(string name)
+    {
+        var holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        Object.DontDestroyOnLoad(holder);
+        var prefab = new GameObject(name);
+        prefab.transform.SetParent(holder.transform, false);
+        return prefab;
+    }
+
+    public static Sound Sound(string path)
+    {
+        var sound = ScriptableObject.CreateInstance<Sound>();
+        sound.fmodEvent = new EventReference { Path = path };
+        return sound;
+    }
+
+    /// <summary>The project-wide input actions, read from the game's own file.</summary>
+    public static InputActionAsset Actions() => InputSystem.actions ??=
+        InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "InputSystem_Actions.inputactions")));
+
+    /// <summary>The player prefab with its camera, as the overworld and underworld hold it.</summary>
+    public static GameObject Player(Vector3 position = default)
+    {
+        var actions = Actions();
+        var player = Inactive("Player");
+        player.tag = "Player";
+        player.transform.position = position;
+        var stats = player.AddComponent<PlayerStats>();
+        (stats.MaxHealth, stats.HealthRegenRate, stats.MaxMana, stats.ManaRegenRate) = (100f, 2f, 100f, 10f);
+        (stats.WalkSpeed, stats.MoveSmoothTime, stats.CrouchHeight, stats.JumpHeight, stats.Gravity) = (5f, 0.1f, 1f, 1.5f, -20f);
+        (stats.DashDistance, stats.DashSpeed, stats.DashCooldown) = (5f, 25f, 1f);
+        var controller = player.AddComponent<CharacterController>();
+
+        var cameraRoot = new GameObject("CameraRoot").transform;
+        cameraRoot.SetParent(player.transform, false);
+        cameraRoot.localPosition = new Vector3(0f, 1.6f, 0f);
+        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        camera.transform.SetParent(cameraRoot, false);
+
+        var dash = player.AddComponent<DashingController>().With("controller", controller).With("_stats", stats)
+            .With("_dashSound", Sound("event:/Player/Dash"));
+        player.AddComponent<PlayerControllerMovement>().With("mInputActions", actions).With("mController", controller)
+            .With("_stats", stats).With("dashingController", dash).With("_walkSound", Sound("event:/Player/Walk"))
+            .With("_landSound", Sound("event:/Player/Land")).With("_jumpSound", Sound("event:/Player/Jump"));
+        var crouch = player.AddComponent<CrouchingController>().With("_stats", stats).With("cameraRoot", cameraRoot);
+        (crouch.mInputActions, crouch.mController, crouch.playerCamera) = (actions, controller, camera.GetComponent<Camera>());
+        player.AddComponent<AudioManager>().With("playerController", controller)
+            .With("footstepEvent", new EventReference { Path = "event:/Player/Footstep" });
+        player.AddComponent<ManaManager>().With("_stats", stats);
+        player.AddComponent<Health>().With("_stats", stats);
+        player.SetActive(true);
+        return player;
+    }
+}
