@@ -4,6 +4,9 @@ using Audio;
 using Audio.ScriptableObjects;
 using FMODUnity;
 using Player.Scripts.Health;
+using Player.Scripts.PortalLogic;
+using Player.Spells;
+using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Object = UnityEngine.Object;
@@ -13,6 +16,14 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Scenes
 {
+    public const int PlayerLayer = 6, EnemyBulletLayer = 8;
+
+    static Scenes()
+    {
+        EngineHost.Layers[PlayerLayer] = "Player";
+        EngineHost.Layers[EnemyBulletLayer] = "EnemyBullet";
+    }
+
     /// <summary>A new object, inactive until it is set up, as a scene is loaded before it wakes.</summary>
     public static GameObject Inactive(string name, Transform parent = null)
     {
@@ -50,6 +61,7 @@ public static class Scenes
         var actions = Actions();
         var player = Inactive("Player");
         player.tag = "Player";
+        player.layer = PlayerLayer;
         player.transform.position = position;
         var stats = player.AddComponent<PlayerStats>();
         (stats.MaxHealth, stats.HealthRegenRate, stats.MaxMana, stats.ManaRegenRate) = (100f, 2f, 100f, 10f);
@@ -60,8 +72,12 @@ public static class Scenes
         var cameraRoot = new GameObject("CameraRoot").transform;
         cameraRoot.SetParent(player.transform, false);
         cameraRoot.localPosition = new Vector3(0f, 1.6f, 0f);
-        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(CinemachineCamera), typeof(CinemachineInputAxisController))
+            { tag = "MainCamera" };
         camera.transform.SetParent(cameraRoot, false);
+        var spawnPoint = new GameObject("SpawnPoint").transform;
+        spawnPoint.SetParent(camera.transform, false);
+        spawnPoint.localPosition = Vector3.forward;
 
         var dash = player.AddComponent<DashingController>().With("controller", controller).With("_stats", stats)
             .With("_dashSound", Sound("event:/Player/Dash"));
@@ -72,9 +88,42 @@ public static class Scenes
         (crouch.mInputActions, crouch.mController, crouch.playerCamera) = (actions, controller, camera.GetComponent<Camera>());
         player.AddComponent<AudioManager>().With("playerController", controller)
             .With("footstepEvent", new EventReference { Path = "event:/Player/Footstep" });
-        player.AddComponent<ManaManager>().With("_stats", stats);
+        var mana = player.AddComponent<ManaManager>().With("_stats", stats);
         player.AddComponent<Health>().With("_stats", stats);
+
+        var caster = player.AddComponent<SpellCaster>();
+        (caster.mana, caster.spawnPoint, caster.fireballPrefab, caster.fireballCost) = (mana, spawnPoint, Fireball(), 20f);
+        var fly = player.AddComponent<FlyCaster>().With("flySound", Sound("event:/Spells/Fly"));
+        (fly.Cam, fly.mana, fly.spawnPoint, fly.castLight, fly.flyPrefab) =
+            (camera.GetComponent<CinemachineCamera>(), mana, spawnPoint, Light("FlyLight", camera.transform), Projectile<FlyCloud>("FlyCloud").gameObject);
+        var beam = player.AddComponent<InfernoBeamSpell>();
+        (beam.mana, beam.spawnPoint, beam.castLight, beam.segmentPrefab) = (mana, spawnPoint, Light("BeamLight", camera.transform), Prefab("InfernoSegment"));
+        beam.segmentPrefab.AddComponent<BoxCollider>();
+        player.AddComponent<Recall>().enabled = false;
         player.SetActive(true);
         return player;
+    }
+
+    /// <summary>A prefab that flies by its rigidbody and hits what its sphere touches.</summary>
+    public static T Projectile<T>(string name, float radius = 0.25f) where T : Component
+    {
+        var prefab = Prefab(name);
+        prefab.AddComponent<SphereCollider>().radius = radius;
+        prefab.AddComponent<Rigidbody>().useGravity = false;
+        return prefab.AddComponent<T>();
+    }
+
+    private static Light Light(string name, Transform parent)
+    {
+        var light = new GameObject(name, typeof(Light));
+        light.transform.SetParent(parent, false);
+        return light.GetComponent<Light>();
+    }
+
+    private static GameObject Fireball()
+    {
+        var fireball = Projectile<Fireball>("Fireball").With("_spellHitSound", Sound("event:/Spells/FireballHit"));
+        fireball.explosionEffect = Prefab("Explosion");
+        return fireball.gameObject;
     }
 }

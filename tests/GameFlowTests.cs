@@ -11,25 +11,13 @@ using Object = UnityEngine.Object;
 
 public class GameFlowTests : EngineTest
 {
-    private static GameObject BuildPlayer()
-    {
-        var player = Scenes.Inactive("Player");
-        player.tag = "Player";
-        var stats = player.AddComponent<PlayerStats>();
-        player.AddComponent<ManaManager>().With("_stats", stats);
-        player.AddComponent<SpellCaster>();
-        player.AddComponent<Recall>().enabled = false;
-        player.SetActive(true);
-        return player;
-    }
-
     private static void RegisterWorlds()
     {
         foreach (var scene in new[] { "SpawnArea", "Underworld_LevelDesign", "GFX_Museum" })
             EngineHost.Scenes[scene] = () =>
             {
                 new GameObject("GameManager").AddComponent<GameManager>();
-                BuildPlayer();
+                Scenes.Player();
             };
     }
 

@@ -46,8 +46,10 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent)
             where T : Object => EngineHost.Clone(original, parent, position, rotation);
 
-        public static T FindAnyObjectByType<T>() where T : Object =>
-            EngineHost.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindAnyObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
+
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object =>
+            EngineHost.Live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     public sealed class GameObject : Object
@@ -125,6 +127,8 @@ namespace UnityEngine
             }
             return default;
         }
+
+        public static GameObject Find(string name) => EngineHost.Live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             EngineHost.Live.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
@@ -207,6 +211,7 @@ namespace UnityEngine
     }
 
     public enum Space { World, Self }
+    public enum FindObjectsSortMode { None, InstanceID }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeReference : Attribute { }

@@ -102,6 +102,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
+            if (isKinematic) return;
             if (mode == ForceMode.Force || mode == ForceMode.Impulse) force /= mass;
             if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force *= Time.deltaTime;
             linearVelocity += force;
@@ -252,14 +253,18 @@ namespace UnityEngine
             foreach (var (a, b) in touching.ToList())
             {
                 var trigger = a.isTrigger || b.isTrigger;
-                if (!Contacts.Contains((a, b))) Notify(a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter");
-                else if (trigger) Notify(a, b, "OnTriggerStay");
+                if (Contacts.Contains((a, b))) { if (trigger) Notify(a, b, "OnTriggerStay"); }
+                else if (trigger) Notify(a, b, "OnTriggerEnter");
+                else if (Dynamic(a) || Dynamic(b)) Notify(a, b, "OnCollisionEnter");
             }
             foreach (var (a, b) in Contacts.Where(p => !touching.Contains(p) && p.Item1 && p.Item2 && p.Item1.enabled && p.Item2.enabled).ToList())
                 if (a.isTrigger || b.isTrigger) Notify(a, b, "OnTriggerExit");
             Contacts.Clear();
             Contacts.UnionWith(touching);
         }
+
+        /// <summary>Collisions, unlike triggers, need a body that physics moves.</summary>
+        private static bool Dynamic(Collider c) => c.attachedRigidbody && !c.attachedRigidbody.isKinematic;
 
         private static void Notify(Collider a, Collider b, string message)
         {
