@@ -1,13 +1,18 @@
 using System;
 using System.IO;
+using System.Linq;
 using Audio;
 using Audio.ScriptableObjects;
+using Enemy;
+using Enemy.MeleePoliceOfficer.Scripts;
 using FMODUnity;
 using Player.Scripts.Health;
 using Player.Scripts.PortalLogic;
 using Player.Spells;
+using Unity.Behavior;
 using Unity.Cinemachine;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.InputSystem;
 using Object = UnityEngine.Object;
 
@@ -102,6 +107,47 @@ public static class Scenes
         player.AddComponent<Recall>().enabled = false;
         player.SetActive(true);
         return player;
+    }
+
+    public static readonly string[] AnimatorParameters = { "MovementType", "WeaponId", "InAttackRange", "IsDead", "Attack", "Hit" };
+
+    /// <summary>The melee police officer prefab: it walks up to the player and strikes with its baton.</summary>
+    public static GameObject MeleeOfficer()
+    {
+        var officer = Prefab("MeleePoliceOfficer");
+        officer.tag = "Enemy";
+        var collider = officer.AddComponent<BoxCollider>();
+        (collider.center, collider.size) = (Vector3.up, new Vector3(1f, 2f, 1f));
+        var stats = officer.AddComponent<MeleeEnemyStats>();
+        (stats.health, stats.attackSpeed, stats.attackDmg, stats.moveSpeed, stats.range) = (100f, 1f, 10f, 3.5f, 2f);
+        (stats.batonRaiseTriggerRange, stats.attackTriggerRange) = (4f, 2f);
+        officer.AddComponent<NavMeshAgent>();
+        officer.AddComponent<NavMeshNavigator>();
+        var agent = officer.AddComponent<BehaviorGraphAgent>();
+        agent.Nodes.AddRange(new Unity.Behavior.Action[] { new MeleeSearchAction(), new AttackPlayerAction() });
+
+        var attackPosition = new GameObject("AttackPosition").transform;
+        attackPosition.SetParent(officer.transform, false);
+        attackPosition.localPosition = new Vector3(0f, 1f, 0.5f);
+        var animation = EnemyAnimation(officer, attackPosition, Prefab("Baton"));
+        var inRange = officer.AddComponent<PlayerIsInMeleeRange>().With("BehaviorAgent", agent).With("_animationBehavior", animation);
+        inRange.attackPosition = attackPosition;
+        var attack = officer.AddComponent<MeleeAttack>().With("_animationBehavior", animation);
+        (attack.attackPos, attack.playerMask) = (attackPosition, 1 << PlayerLayer);
+        officer.AddComponent<EnemyHealth>().With("scriptsToDisable", new MonoBehaviour[] { inRange, attack })
+            .With("enemyHitSound", Sound("event:/Enemy/Hit")).With("enemyDeathSound", Sound("event:/Enemy/Death"));
+        return officer;
+    }
+
+    /// <summary>An animator with the controller's parameters, driven by EnemyAnimatorBehaviour, which
+    /// holds the weapons by their ids (None, Baton, Pistol, Grenade).</summary>
+    public static EnemyAnimatorBehaviour EnemyAnimation(GameObject enemy, Transform weaponParent, params GameObject[] weapons)
+    {
+        var animator = enemy.AddComponent<Animator>();
+        animator.parameters = Array.ConvertAll(AnimatorParameters, n => new AnimatorControllerParameter { name = n });
+        var database = ScriptableObject.CreateInstance<PrefabDatabase>().With("prefabs", new GameObject[] { null }.Concat(weapons).ToArray());
+        return enemy.AddComponent<EnemyAnimatorBehaviour>().With("animator", animator).With("weaponParent", weaponParent)
+            .With("weaponDatabase", database);
     }
 
     /// <summary>A prefab that flies by its rigidbody and hits what its sphere touches.</summary>

@@ -49,6 +49,7 @@ public partial class StrafeAction : Action
             
             randomStrafeAmount = UnityEngine.Random.Range(-10f, 10f);
             _straveInterval = UnityEngine.Random.Range(3f, 5f);
+            _strafeTimer.SetInterval(_straveInterval);
         }
 
         Strafe();

@@ -53,6 +53,9 @@ namespace Unity.Behavior
         private int _current;
         private bool _running;
 
+        /// <summary>What the last node's OnStart or OnUpdate returned.</summary>
+        public Node.Status LastStatus { get; private set; }
+
         private BlackboardVariable Find(string name) =>
             _variables.FirstOrDefault(v => string.Equals(v.Name, name, StringComparison.OrdinalIgnoreCase));
 
@@ -85,6 +88,7 @@ namespace Unity.Behavior
                 _running = true;
                 status = node.Start();
             }
+            LastStatus = status;
             if (status == Node.Status.Running) return;
             node.End();
             _running = false;
