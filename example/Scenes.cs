@@ -1,10 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Audio;
 using Audio.ScriptableObjects;
+using _Core.UI.Scripts;
 using Enemy;
 using Enemy.MeleePoliceOfficer.Scripts;
+using Enemy.WaveSystem.Scripts;
+using Inventory.Scripts.Collect;
+using Inventory.Scripts.Data;
+using Inventory.Scripts.Inventory;
+using Inventory.Scripts.ScriptableObjects;
+using Inventory.Scripts.UI;
+using TMPro;
+using UI.Book.Scripts;
+using UI.Inventory.Scripts;
 using FMODUnity;
 using Player.Scripts.Health;
 using Player.Scripts.PortalLogic;
@@ -13,6 +24,8 @@ using Unity.Behavior;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.InputSystem;
 using Object = UnityEngine.Object;
 
@@ -59,6 +72,83 @@ public static class Scenes
     /// <summary>The project-wide input actions, read from the game's own file.</summary>
     public static InputActionAsset Actions() => InputSystem.actions ??=
         InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "InputSystem_Actions.inputactions")));
+
+    /// <summary>What the first scene holds besides the player: GameManager and the UI, both kept across loads.</summary>
+    public static void Game()
+    {
+        new GameObject("GameManager").AddComponent<GameManager>();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        Actions();
+        var ui = Inactive("UI");
+        ui.AddComponent<RectTransform>();
+        ui.AddComponent<Canvas>();
+        ui.AddComponent<InventoryManager>();
+        var manager = ui.AddComponent<UIManager>();
+
+        var hud = Panel<HudPanel>("HUD", ui.transform);
+        var inventory = Panel<InventoryHUD>("Inventory", hud.transform);
+        var slots = new ItemSlot[4];
+        for (var i = 0; i < slots.Length; i++)
+        {
+            var icon = Panel<Image>("Slot", inventory.transform);
+            icon.rectTransform.sizeDelta = new Vector2(64f, 64f);
+            slots[i] = icon.gameObject.AddComponent<ItemSlot>().With("icon", icon);
+            icon.gameObject.AddComponent<DragDropItemSlot>().With("icon", icon);
+        }
+        inventory.With("slots", slots);
+        var hand = Panel<CollectHand>("CollectHand", hud.transform);
+        hand.With("itemNameText", hand.gameObject.AddComponent<TextMeshProUGUI>());
+        hud.With("inventory", inventory.gameObject).With("collectHand", hand)
+            .With("craftingSpellsText", Panel<RectTransform>("CraftingText", hud.transform).gameObject)
+            .With("healthbar", Panel<RectTransform>("HealthBar", hud.transform).gameObject);
+
+        var book = Panel<BookPanel>("Book", ui.transform);
+        book.With("abilityPage", Panel<RectTransform>("AbilityPage", book.transform).gameObject)
+            .With("settingsPage", Panel<RectTransform>("SettingsPage", book.transform).gameObject);
+        var death = Panel<DeathScreen>("DeathScreen", ui.transform);
+        death.With("restartButton", Panel<Button>("Restart", death.transform)).With("quitButton", Panel<Button>("Quit", death.transform));
+        death.gameObject.SetActive(false);
+        manager.With("hudPanel", hud).With("bookPanel", book).With("deathScreenPanel", death);
+        ui.SetActive(true);
+    }
+
+    private static T Panel<T>(string name, Transform parent) where T : Component
+    {
+        var panel = new GameObject(name, typeof(RectTransform));
+        panel.transform.SetParent(parent, false);
+        return panel.GetComponent<T>() ?? panel.AddComponent<T>();
+    }
+
+    public static Item Item(string name)
+    {
+        var item = ScriptableObject.CreateInstance<Item>();
+        (item.name, item.icon) = (name, new Sprite());
+        return item;
+    }
+
+    /// <summary>A collectable lying in the world; the player takes it by walking into it.</summary>
+    public static ItemCollector Collectable(Item item, int amount, Vector3 position)
+    {
+        var collectable = Inactive(item.name);
+        collectable.transform.position = position;
+        collectable.AddComponent<SphereCollider>().isTrigger = true;
+        collectable.AddComponent<ItemCollector>().With("itemAmount", new ItemAmount { item = item, amount = amount });
+        collectable.SetActive(true);
+        return collectable.GetComponent<ItemCollector>();
+    }
+
+    /// <summary>The underworld's heist: a collectable whose pickup starts the waves of melee officers.</summary>
+    public static void Underworld()
+    {
+        Collectable(Item("Ruby"), 1, new Vector3(0f, 0f, 5f));
+        var waves = Inactive("WaveManager");
+        var manager = waves.AddComponent<WaveManager>().With("_waveStartSound", Sound("event:/Waves/Start"));
+        var spawner = new GameObject("Spawner").AddComponent<WaveSpawner>().With("_waveManager", manager);
+        spawner.transform.position = new Vector3(0f, 0f, 40f);
+        spawner.easyEnemies.Add(new SpawanableEnemy { prefab = MeleeOfficer(), cost = 1 });
+        manager.With("_spawner", new List<WaveSpawner> { spawner });
+        waves.SetActive(true);
+    }
 
     /// <summary>The player prefab with its camera, as the overworld and underworld hold it.</summary>
     public static GameObject Player(Vector3 position = default)
