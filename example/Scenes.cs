@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Audio;
 using Audio.ScriptableObjects;
+using _Core.Prefabs.MuseumPedestal.Scripts;
 using _Core.UI.Scripts;
 using Enemy;
 using Enemy.MeleePoliceOfficer.Scripts;
@@ -72,6 +73,26 @@ public static class Scenes
     /// <summary>The project-wide input actions, read from the game's own file.</summary>
     public static InputActionAsset Actions() => InputSystem.actions ??=
         InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "InputSystem_Actions.inputactions")));
+
+    /// <summary>Registers a builder for each scene that GameManager loads.</summary>
+    public static void Register()
+    {
+        EngineHost.Scenes["SpawnArea"] = () =>
+        {
+            Game();
+            Player();
+        };
+        EngineHost.Scenes["Underworld_LevelDesign"] = () =>
+        {
+            Player();
+            Underworld();
+        };
+        EngineHost.Scenes["GFX_Museum"] = () =>
+        {
+            Player();
+            Museum();
+        };
+    }
 
     /// <summary>What the first scene holds besides the player: GameManager and the UI, both kept across loads.</summary>
     public static void Game()
@@ -148,6 +169,30 @@ public static class Scenes
         spawner.easyEnemies.Add(new SpawanableEnemy { prefab = MeleeOfficer(), cost = 1 });
         manager.With("_spawner", new List<WaveSpawner> { spawner });
         waves.SetActive(true);
+    }
+
+    /// <summary>The museum: a row of pedestals, one per exhibit.</summary>
+    public static MuseumDisplayManager Museum()
+    {
+        var display = Prefab("Pedestal").AddComponent<MuseumDisplay>();
+        var spawnPoint = new GameObject("SpawnPoint").transform;
+        spawnPoint.SetParent(display.transform, false);
+        spawnPoint.localPosition = Vector3.up;
+        var label = new GameObject("Label").AddComponent<TextMeshPro>();
+        label.transform.SetParent(display.transform, false);
+        display.With("spawnPoint", spawnPoint).With("tmpName", label);
+        var manager = Inactive("Museum").AddComponent<MuseumDisplayManager>().With("displayPrefab", display)
+            .With("itemList", new[] { Exhibit("Crown", 1f), Exhibit("Vase", 2f) });
+        manager.gameObject.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>An exhibit whose mesh is a cube of the given size around its pivot.</summary>
+    public static GameObject Exhibit(string name, float size)
+    {
+        var exhibit = Prefab(name);
+        exhibit.AddComponent<Renderer>().localBounds = new Bounds(Vector3.zero, Vector3.one * size);
+        return exhibit;
     }
 
     /// <summary>The player prefab with its camera, as the overworld and underworld hold it.</summary>

@@ -68,9 +68,19 @@ namespace UnityEngine.InputSystem
         }
 
         public string name { get; }
-        public bool enabled => _actions.Count > 0 && _actions.All(a => a.enabled);
-        public void Enable() => _actions.ForEach(a => a.Enable());
-        public void Disable() => _actions.ForEach(a => a.Disable());
+        public bool enabled { get; private set; }
+
+        public void Enable()
+        {
+            enabled = true;
+            _actions.ForEach(a => a.Enable());
+        }
+
+        public void Disable()
+        {
+            enabled = false;
+            _actions.ForEach(a => a.Disable());
+        }
 
         public InputAction FindAction(string nameOrId, bool throwIfNotFound = false) =>
             _actions.FirstOrDefault(a => a.name == nameOrId) ??

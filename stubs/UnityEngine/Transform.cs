@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Transform (UnityEngine core module): a parent/child hierarchy with local
 // and world position, rotation and scale, as Unity defines them.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -16,6 +17,9 @@ namespace UnityEngine
         public Transform root => _parent ? _parent.root : this;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
+
+        /// <summary>The child with the name, or the descendant with the path "a/b".</summary>
+        public Transform Find(string n) => n.Split('/').Aggregate(this, (t, part) => t ? t.children.FirstOrDefault(c => c.name == part) : null);
 
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
