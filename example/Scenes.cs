@@ -9,25 +9,25 @@ using _Core.UI.Scripts;
 using Enemy;
 using Enemy.MeleePoliceOfficer.Scripts;
 using Enemy.WaveSystem.Scripts;
+using FMODUnity;
 using Inventory.Scripts.Collect;
 using Inventory.Scripts.Data;
 using Inventory.Scripts.Inventory;
 using Inventory.Scripts.ScriptableObjects;
 using Inventory.Scripts.UI;
-using TMPro;
-using UI.Book.Scripts;
-using UI.Inventory.Scripts;
-using FMODUnity;
 using Player.Scripts.Health;
 using Player.Scripts.PortalLogic;
 using Player.Spells;
+using TMPro;
+using UI.Book.Scripts;
+using UI.Inventory.Scripts;
 using Unity.Behavior;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using UnityEngine.InputSystem;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -244,7 +244,7 @@ public static class Scenes
         return player;
     }
 
-    public static readonly string[] AnimatorParameters = { "MovementType", "WeaponId", "InAttackRange", "IsDead", "Attack", "Hit" };
+    private static readonly string[] AnimatorParameters = { "MovementType", "WeaponId", "InAttackRange", "IsDead", "Attack", "Hit" };
 
     /// <summary>The melee police officer prefab: it walks up to the player and strikes with its baton.</summary>
     public static GameObject MeleeOfficer()

@@ -204,6 +204,8 @@ public class EnemyTests : EngineTest
         Assert.NotEqual(0f, Destination(strafer).z);
         Assert.Equal(Node.Status.Running, orbiter.LastStatus);
         Assert.Equal(Node.Status.Running, strafer.LastStatus);
+        var strafe = strafer.Nodes[0];
+        Assert.Equal(Get<float>(strafe, "_straveInterval"), Get<float>(Get<object>(strafe, "_strafeTimer"), "_interval"));
         orbiter.SetVariableValue("ShouldCircleAroundPlayer", false);
         strafer.SetVariableValue("ShouldCircleAroundPlayer", true);
         EngineHost.Step();

@@ -41,7 +41,6 @@ namespace UnityEngine
             for (var frame = 0; frame < frames; frame++)
             {
                 Time.frameCount++;
-                Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
                 Time.time += Time.deltaTime;
 

@@ -202,8 +202,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random(0);
-        public static void InitState(int seed) => _random = new System.Random(seed);
+        private static readonly System.Random _random = new System.Random(0);
         public static float value => (float)_random.NextDouble();
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + value * (maxInclusive - minInclusive);
         public static int Range(int minInclusive, int maxExclusive) =>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine core module): the object model, components and their
-// messages. Not Unity: it does the plain work that STAND-IN.md describes and no more.
+// messages. Not Unity: it does the plain work that the README describes and no more.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,7 +69,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
@@ -100,7 +99,6 @@ namespace UnityEngine
 
         public bool CompareTag(string value) => tag == value;
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         public bool TryGetComponent<T>(out T component)
         {
@@ -138,7 +136,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public bool CompareTag(string value) => gameObject.CompareTag(value);
@@ -164,8 +161,6 @@ namespace UnityEngine
                 EngineHost.Sync(this);
             }
         }
-
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -205,7 +200,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
