@@ -63,6 +63,15 @@ public static class Scenes
         return prefab;
     }
 
+    /// <summary>An empty child at a local position, such as a spawn point.</summary>
+    public static Transform Child(string name, Transform parent, Vector3 localPosition = default)
+    {
+        var child = new GameObject(name).transform;
+        child.SetParent(parent, false);
+        child.localPosition = localPosition;
+        return child;
+    }
+
     public static Sound Sound(string path)
     {
         var sound = ScriptableObject.CreateInstance<Sound>();
@@ -175,9 +184,7 @@ public static class Scenes
     public static MuseumDisplayManager Museum()
     {
         var display = Prefab("Pedestal").AddComponent<MuseumDisplay>();
-        var spawnPoint = new GameObject("SpawnPoint").transform;
-        spawnPoint.SetParent(display.transform, false);
-        spawnPoint.localPosition = Vector3.up;
+        var spawnPoint = Child("SpawnPoint", display.transform, Vector3.up);
         var label = new GameObject("Label").AddComponent<TextMeshPro>();
         label.transform.SetParent(display.transform, false);
         display.With("spawnPoint", spawnPoint).With("tmpName", label);
@@ -209,15 +216,11 @@ public static class Scenes
         (stats.DashDistance, stats.DashSpeed, stats.DashCooldown) = (5f, 25f, 1f);
         var controller = player.AddComponent<CharacterController>();
 
-        var cameraRoot = new GameObject("CameraRoot").transform;
-        cameraRoot.SetParent(player.transform, false);
-        cameraRoot.localPosition = new Vector3(0f, 1.6f, 0f);
+        var cameraRoot = Child("CameraRoot", player.transform, new Vector3(0f, 1.6f, 0f));
         var camera = new GameObject("Main Camera", typeof(Camera), typeof(CinemachineCamera), typeof(CinemachineInputAxisController))
             { tag = "MainCamera" };
         camera.transform.SetParent(cameraRoot, false);
-        var spawnPoint = new GameObject("SpawnPoint").transform;
-        spawnPoint.SetParent(camera.transform, false);
-        spawnPoint.localPosition = Vector3.forward;
+        var spawnPoint = Child("SpawnPoint", camera.transform, Vector3.forward);
 
         var dash = player.AddComponent<DashingController>().With("controller", controller).With("_stats", stats)
             .With("_dashSound", Sound("event:/Player/Dash"));
@@ -261,9 +264,7 @@ public static class Scenes
         var agent = officer.AddComponent<BehaviorGraphAgent>();
         agent.Nodes.AddRange(new Unity.Behavior.Action[] { new MeleeSearchAction(), new AttackPlayerAction() });
 
-        var attackPosition = new GameObject("AttackPosition").transform;
-        attackPosition.SetParent(officer.transform, false);
-        attackPosition.localPosition = new Vector3(0f, 1f, 0.5f);
+        var attackPosition = Child("AttackPosition", officer.transform, new Vector3(0f, 1f, 0.5f));
         var animation = EnemyAnimation(officer, attackPosition, Prefab("Baton"));
         var inRange = officer.AddComponent<PlayerIsInMeleeRange>().With("BehaviorAgent", agent).With("_animationBehavior", animation);
         inRange.attackPosition = attackPosition;

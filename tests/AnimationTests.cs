@@ -10,19 +10,11 @@ public class AnimationTests : EngineTest
     private readonly List<(string message, LogType type)> _log = new List<(string, LogType)>();
     public AnimationTests() => Application.logMessageReceived += (message, _, type) => _log.Add((message, type));
 
-    private static Transform Child(string name, Transform parent, Vector3 position = default)
-    {
-        var child = new GameObject(name).transform;
-        child.SetParent(parent, false);
-        child.localPosition = position;
-        return child;
-    }
-
     [Fact]
     public void EnemyAnimatorBehaviour_DrivesExistingParametersAndSpawnsWeaponsById()
     {
         var enemy = Scenes.Inactive("Officer");
-        var hand = Child("Hand", enemy.transform);
+        var hand = Scenes.Child("Hand", enemy.transform);
         var animation = Scenes.EnemyAnimation(enemy, hand, Scenes.Prefab("Baton"), Scenes.Prefab("Pistol"));
         var animator = enemy.GetComponent<Animator>();
         animator.parameters = animator.parameters.Where(p => p.name != "InAttackRange").ToArray();
@@ -58,8 +50,8 @@ public class AnimationTests : EngineTest
         float Peak(System.Action<PoliceDroneAnimation> signal, out PoliceDroneAnimation drone)
         {
             drone = new GameObject("Drone").AddComponent<PoliceDroneAnimation>();
-            var gunUp = Child("GunUp", drone.transform, Vector3.up);
-            drone.With("gunUp", gunUp).With("gunLower", Child("GunLower", gunUp)).With("recoilPivot", Child("Pivot", drone.transform))
+            var gunUp = Scenes.Child("GunUp", drone.transform, Vector3.up);
+            drone.With("gunUp", gunUp).With("gunLower", Scenes.Child("GunLower", gunUp)).With("recoilPivot", Scenes.Child("Pivot", drone.transform))
                 .With("recoilRecoverySpeed", 5f).With("recoilSmoothingSpeed", 10f);
             signal(drone);
             var peak = 0f;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Enemy;
 using Enemy.Common;
-using FMODUnity;
 using Player.Scripts.Health;
 using Underworld.ProceduralGeneration;
 using Unity.AI.Navigation;
@@ -36,7 +35,6 @@ public class EnemyTests : EngineTest
         agent.GetVariable(name, out BlackboardVariable<T> variable) ? variable.Value : default;
 
     private static Vector3 Destination(BehaviorGraphAgent agent) => agent.GetComponent<NavMeshAgent>().destination;
-    private static int Played(string path) => RuntimeManager.OneShots.FindAll(s => s.path == path).Count;
 
     [Fact]
     public void EnemyHealth_TakesDamageWithAHitCooldownAndDiesOnce()

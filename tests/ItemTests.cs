@@ -1,7 +1,6 @@
 using System.Linq;
 using Enemy;
 using Enemy.WaveSystem.Scripts;
-using FMODUnity;
 using Inventory.Scripts.Collect;
 using Inventory.Scripts.Inventory;
 using UI.Inventory.Scripts;
@@ -54,7 +53,7 @@ public class ItemTests : EngineTest
         var officers = Object.FindObjectsByType<MeleeEnemyStats>(FindObjectsSortMode.None);
         Assert.Equal(3, officers.Length);
         Assert.All(officers, o => Assert.Equal(105f, o.health, 3));
-        Assert.Single(RuntimeManager.OneShots, s => s.path == "event:/Waves/Start");
+        Assert.Equal(1, Played("event:/Waves/Start"));
         Run(1f);
         officers = Object.FindObjectsByType<MeleeEnemyStats>(FindObjectsSortMode.None);
         Assert.Equal(8, waves.CurrentEnemyCount);

@@ -9,7 +9,6 @@ public class PlayerTests : EngineTest
     private readonly GameObject _player;
     public PlayerTests() => _player = Scenes.Player();
     private InputAction Action(string name) => InputSystem.actions["Player/" + name];
-    private static int Played(string path) => RuntimeManager.OneShots.Count(s => s.path == path);
 
     [Fact]
     public void Walk_FollowsTheCameraOnTheGroundWithFootsteps()

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Enemy;
 using Enemy.Common.Behavior;
-using FMODUnity;
 using Player.Scripts.Health;
 using Unity.Behavior;
 using UnityEngine;
@@ -40,7 +39,6 @@ public class ProjectileTests : EngineTest
     }
 
     private float PlayerHealth => Get<float>(_player.GetComponent<Health>(), "_currentHealth");
-    private static int Shots => RuntimeManager.OneShots.Count(s => s.path == "event:/Enemy/Shot");
 
     private Grenade GrenadePrefab(float delay) => Scenes.Projectile<Grenade>("Grenade", 0.1f).With("_explosionDelay", delay)
         .With("_blastRadius", 5f).With("_explosionForce", 100f).With("_dmg", 30f).With("_explosionEffect", Scenes.Prefab("Explosion"))
@@ -52,13 +50,13 @@ public class ProjectileTests : EngineTest
         _officer.AddComponent<Shoot>().With("_gun", _gun).With("_fov", _officer.GetComponent<EnemyFieldOfView>())
             .With("_animattionBehavior", _animation);
         Run(2.1f);
-        Assert.Equal(2, Shots);
+        Assert.Equal(2, Played("event:/Enemy/Shot"));
         Assert.Equal(80f, PlayerHealth);
         Assert.True(_officer.GetComponent<Animator>().GetBool(Animator.StringToHash("Attack")));
 
         _player.transform.position = new Vector3(0f, 0f, 30f);
         Run(2f);
-        Assert.Equal(2, Shots);
+        Assert.Equal(2, Played("event:/Enemy/Shot"));
         Assert.Null(Object.FindAnyObjectByType<EnemyBullet>());
     }
 
@@ -91,7 +89,7 @@ public class ProjectileTests : EngineTest
         Assert.NotNull(Object.FindAnyObjectByType<Grenade>());
         Run(0.3f);
         Assert.Equal(IEnemyAnimation.WeaponIds.Pistol, _animation.WeaponId);
-        Assert.Equal(1, Shots);
+        Assert.Equal(1, Played("event:/Enemy/Shot"));
     }
 
     [Fact]
@@ -136,7 +134,7 @@ public class ProjectileTests : EngineTest
         Assert.True(grenade);
         Run(0.2f);
         Assert.False(grenade);
-        Assert.Single(RuntimeManager.OneShots, s => s.path == "event:/Enemy/Explosion");
+        Assert.Equal(1, Played("event:/Enemy/Explosion"));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
         Assert.True(crate.linearVelocity.x > 0f);
         Assert.Equal(70f, PlayerHealth);

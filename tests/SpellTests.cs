@@ -1,7 +1,6 @@
 using System.Linq;
 using Enemy;
 using Enemy.Common;
-using FMODUnity;
 using Player.Scripts.Health;
 using Unity.Cinemachine;
 using UnityEngine;
@@ -53,7 +52,7 @@ public class SpellTests : EngineTest
         Assert.NotNull(Object.FindAnyObjectByType<Fireball>());
         Run(0.5f);
         Assert.Equal(60f, HealthOf(_enemy));
-        Assert.Contains(RuntimeManager.OneShots, s => s.path == "event:/Spells/FireballHit");
+        Assert.Equal(1, Played("event:/Spells/FireballHit"));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
         Assert.Null(Object.FindAnyObjectByType<Fireball>());
     }
