@@ -78,7 +78,7 @@ public class GrenadeThrow : MonoBehaviour
         var grenade = Instantiate(_grenadePrefab, _throwPoint.transform.position, _throwPoint.transform.rotation);
         Rigidbody rb = grenade.GetComponent<Rigidbody>();
             
-        rb.AddForce(transform.forward * _throwForce, ForceMode.VelocityChange);
+        rb.AddForce(_throwPoint.forward * _throwForce, ForceMode.VelocityChange);
         rb.angularVelocity = Vector3.zero;
     }
 }

@@ -40,9 +40,13 @@ public class ProjectileTests : EngineTest
 
     private float PlayerHealth => Get<float>(_player.GetComponent<Health>(), "_currentHealth");
 
-    private Grenade GrenadePrefab(float delay) => Scenes.Projectile<Grenade>("Grenade", 0.1f).With("_explosionDelay", delay)
-        .With("_blastRadius", 5f).With("_explosionForce", 100f).With("_dmg", 30f).With("_explosionEffect", Scenes.Prefab("Explosion"))
-        .With("explosionSound", Scenes.Sound("event:/Enemy/Explosion"));
+    private Grenade GrenadePrefab()
+    {
+        var grenade = Scenes.Projectile<Grenade>("Grenade", 0.1f).With("_blastRadius", 5f).With("_explosionForce", 100f)
+            .With("_dmg", 30f).With("_explosionEffect", Scenes.Prefab("Explosion")).With("explosionSound", Scenes.Sound("event:/Enemy/Explosion"));
+        grenade.GetComponent<Rigidbody>().useGravity = true;
+        return grenade;
+    }
 
     [Fact]
     public void Shoot_FiresBulletsThatHurtThePlayerOnlyWhileInRange()
@@ -81,7 +85,7 @@ public class ProjectileTests : EngineTest
     public void GrenadeOfficer_ThrowsOnItsIntervalAndShootsInBetween()
     {
         var grenadeThrow = _officer.AddComponent<GrenadeThrow>().With("_throwPoint", _gun.transform)
-            .With("_grenadePrefab", GrenadePrefab(3f).gameObject).With("_throwForce", 10f);
+            .With("_grenadePrefab", GrenadePrefab().gameObject).With("_throwForce", 10f);
         var controller = _officer.AddComponent<GrenadeOfficerCombatController>().With("_grenadeThrow", grenadeThrow).With("_gun", _gun);
         (controller.shootInterval, controller._grenadeThrowInterval, controller._fov) = (1f, 5f, _officer.GetComponent<EnemyFieldOfView>());
         EngineHost.Step();
@@ -93,51 +97,46 @@ public class ProjectileTests : EngineTest
     }
 
     [Fact]
-    public void GrenadeThrow_MarksTheImpactAndThrowsAtMostEveryThreeSeconds()
+    public void GrenadeThrow_LobsAlongItsMarkedPathAndTheGrenadeBurstsWhereItRestsAfterThreeSeconds()
     {
         var floor = new GameObject("Floor").AddComponent<BoxCollider>();
         (floor.center, floor.size) = (Vector3.up * -0.5f, new Vector3(100f, 1f, 100f));
-        var grenadeThrow = new GameObject("Thrower").AddComponent<GrenadeThrow>().With("_grenadePrefab", GrenadePrefab(10f).gameObject)
+        var grenadeThrow = new GameObject("Thrower").AddComponent<GrenadeThrow>().With("_grenadePrefab", GrenadePrefab().gameObject)
             .With("_throwForce", 10f).With("_hitMarker", Scenes.Prefab("Marker"));
         grenadeThrow.transform.position = new Vector3(20f, 1f, 0f);
-        grenadeThrow.With("_throwPoint", grenadeThrow.transform);
-        EngineHost.Step();
-        grenadeThrow.Throw();
-        grenadeThrow.Throw();
-        var marker = GameObject.Find("Marker(Clone)").transform.position;
-        Assert.Equal(0.01f, marker.y, 3);
-        Assert.InRange(marker.z, 4f, 4.6f);
-        var grenade = Assert.Single(Object.FindObjectsByType<Grenade>(FindObjectsSortMode.None));
-        Assert.Equal(new Vector3(0f, 0f, 10f), grenade.GetComponent<Rigidbody>().linearVelocity);
-        Run(3.1f);
-        grenadeThrow.Throw();
-        Assert.Equal(2, Object.FindObjectsByType<Grenade>(FindObjectsSortMode.None).Length);
-    }
-
-    [Fact]
-    public void Grenade_ExplodesAfterItsDelayPushingBodiesAndHurtingHealthInItsRadius()
-    {
+        var hand = Scenes.Child("Hand", grenadeThrow.transform);
+        hand.localRotation = Quaternion.Euler(-10f, 0f, 0f);
+        grenadeThrow.With("_throwPoint", hand);
+        _player.transform.position = new Vector3(22f, 0f, 6f);
         var far = Scenes.Inactive("Far");
         far.AddComponent<BoxCollider>();
-        far.transform.position = new Vector3(-20f, 0f, 0f);
+        far.transform.position = new Vector3(20f, 0f, 14f);
         var farStats = far.AddComponent<PlayerStats>();
         farStats.MaxHealth = 100f;
         var farHealth = far.AddComponent<Health>().With("_stats", farStats);
         far.SetActive(true);
         var crate = new GameObject("Crate", typeof(BoxCollider), typeof(Rigidbody)).GetComponent<Rigidbody>();
-        crate.transform.position = new Vector3(2f, 1f, 0f);
+        crate.transform.position = new Vector3(18f, 1f, 6f);
         crate.useGravity = false;
-        var grenade = Object.Instantiate(GrenadePrefab(0.5f), Vector3.up, Quaternion.identity);
-        grenade.GetComponent<Rigidbody>().isKinematic = true;
         EngineHost.Step();
-        Run(0.4f);
-        Assert.True(grenade);
+        grenadeThrow.Throw();
+        grenadeThrow.Throw();
+        var marker = GameObject.Find("Marker(Clone)").transform.position;
+        Assert.Equal(0.01f, marker.y, 3);
+        var grenade = Assert.Single(Object.FindObjectsByType<Grenade>(FindObjectsSortMode.None));
+        Assert.Equal(hand.forward * 10f, grenade.GetComponent<Rigidbody>().linearVelocity);
+
+        Run(2.9f);
+        Assert.Equal(0f, grenade.transform.position.y);
+        Assert.InRange(Vector3.Distance(grenade.transform.position, marker), 0f, 0.5f);
         Run(0.2f);
         Assert.False(grenade);
         Assert.Equal(1, Played("event:/Enemy/Explosion"));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
-        Assert.True(crate.linearVelocity.x > 0f);
+        Assert.True(crate.linearVelocity.x < 0f);
         Assert.Equal(70f, PlayerHealth);
         Assert.Equal(100f, Get<float>(farHealth, "_currentHealth"));
+        grenadeThrow.Throw();
+        Assert.Single(Object.FindObjectsByType<Grenade>(FindObjectsSortMode.None));
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics module (UnityEngine.PhysicsModule): sphere and axis-aligned box
 // colliders, queries, rigidbodies that fall and move by their velocity, contact messages, and a
-// CharacterController that stands on the ground plane y = 0. No solver: bodies pass through each other.
+// CharacterController that stands on the ground plane y = 0. A non-kinematic body that reaches that plane
+// stops there. No solver: bodies pass through each other.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -237,7 +238,9 @@ namespace UnityEngine
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.linearVelocity += gravity * Time.deltaTime;
-                rb.transform.position += rb.linearVelocity * Time.deltaTime;
+                var position = rb.transform.position + rb.linearVelocity * Time.deltaTime;
+                if (position.y < 0f && rb.transform.position.y >= 0f) (position.y, rb.linearVelocity) = (0f, Vector3.zero);
+                rb.transform.position = position;
             }
 
             var colliders = Colliders(~0).ToList();
