@@ -21,6 +21,7 @@ public class DashingController : MonoBehaviour
         _dashDistance = _stats.DashDistance;
         _dashSpeed = _stats.DashSpeed;
         _dashCooldown = _stats.DashCooldown;
+        _dashLastUsed = Time.time - _dashCooldown;
     }
 
     public void TryDash(Vector3 direction)

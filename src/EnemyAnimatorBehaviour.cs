@@ -82,7 +82,7 @@ public class EnemyAnimatorBehaviour : MonoBehaviour, IEnemyAnimation
     private void Awake()
     {
         if (!animator)
-            animator = GetComponent<Animator>() ?? GetComponentInChildren<Animator>();
+            animator = GetComponent<Animator>() ? GetComponent<Animator>() : GetComponentInChildren<Animator>();
     }
 
     private void Start()

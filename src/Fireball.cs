@@ -37,12 +37,15 @@ public class Fireball : MonoBehaviour
         FMODUnity.RuntimeManager.PlayOneShot(_spellHitSound.fmodEvent, transform.position);
 
         Collider[] hits = Physics.OverlapSphere(transform.position, explosionRadius);
-        if (col.CompareTag("Enemy"))
+        foreach (Collider nearby in hits)
         {
-            EnemyHealth enemy = col.GetComponentInParent<EnemyHealth>();
-            if (enemy != null)
+            if (nearby.CompareTag("Enemy"))
             {
-                enemy.TakeDamage(damage); 
+                EnemyHealth enemy = nearby.GetComponentInParent<EnemyHealth>();
+                if (enemy != null)
+                {
+                    enemy.TakeDamage(damage); 
+                }
             }
         }
 

@@ -225,9 +225,9 @@ public class InfernoBeamSpell : MonoBehaviour
 
     void StopChanneling()
     {
+        _beamTime   = 0f;
         if (!_channeling) return;
         _channeling = false;
-        _beamTime   = 0f;
 
         if (_segmentObjects != null)
         {

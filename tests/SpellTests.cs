@@ -47,11 +47,13 @@ public class SpellTests : EngineTest
     [Fact]
     public void Fireball_FliesHurtsTheEnemyAndExplodes()
     {
+        var beside = Enemy<EnemyStats>(new Vector3(3f, 0f, 6f));
         Click(Mouse.current.leftButton);
         Assert.Equal(80f, _mana.currentMana, 0);
         Assert.NotNull(Object.FindAnyObjectByType<Fireball>());
         Run(0.5f);
         Assert.Equal(60f, HealthOf(_enemy));
+        Assert.Equal(60f, HealthOf(beside));
         Assert.Equal(1, Played("event:/Spells/FireballHit"));
         Assert.NotNull(GameObject.Find("Explosion(Clone)"));
         Assert.Null(Object.FindAnyObjectByType<Fireball>());
@@ -133,5 +135,13 @@ public class SpellTests : EngineTest
         EngineHost.Step();
         Assert.All(segments, s => Assert.False(s.activeSelf));
         Assert.Null(GameObject.Find("BeamImpactLight"));
+
+        for (var i = 0; i < 50; i++) { _mana.currentMana = 0f; EngineHost.Step(); }
+        Mouse.current.rightButton.Release();
+        EngineHost.Step();
+        (_mana.currentMana, losses[0]) = (100f, HealthOf(_enemy));
+        Mouse.current.rightButton.Press();
+        EngineHost.Step();
+        Assert.Equal(50.45f * 0.02f, losses[0] - HealthOf(_enemy), 3);
     }
 }
