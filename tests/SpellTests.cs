@@ -139,9 +139,10 @@ public class SpellTests : EngineTest
         for (var i = 0; i < 50; i++) { _mana.currentMana = 0f; EngineHost.Step(); }
         Mouse.current.rightButton.Release();
         EngineHost.Step();
-        (_mana.currentMana, losses[0]) = (100f, HealthOf(_enemy));
+        _mana.currentMana = 100f;
+        var health = HealthOf(_enemy);
         Mouse.current.rightButton.Press();
         EngineHost.Step();
-        Assert.Equal(50.45f * 0.02f, losses[0] - HealthOf(_enemy), 3);
+        Assert.Equal(50.45f * 0.02f, health - HealthOf(_enemy), 3);
     }
 }
