@@ -56,9 +56,9 @@ public class FlyCloud : MonoBehaviour
         _target = col.GetComponentInParent<EnemyHealth>();
 
         var rb  = GetComponent<Rigidbody>();
-        var col2 = GetComponent<Collider>();
+        var ownCollider = GetComponent<Collider>();
         if (rb   != null) { rb.linearVelocity = Vector3.zero; rb.isKinematic = true; }
-        if (col2 != null) { col2.enabled = false; }
+        if (ownCollider != null) { ownCollider.enabled = false; }
 
         _startScale = transform.localScale;
         transform.SetParent(col.transform);

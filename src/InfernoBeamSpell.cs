@@ -117,10 +117,10 @@ public class InfernoBeamSpell : MonoBehaviour
 
     void HandleInput()
     {
-        bool leftHeld          = Mouse.current.rightButton.isPressed;
-        bool leftReleasedFrame = Mouse.current.rightButton.wasReleasedThisFrame;
+        bool rightHeld          = Mouse.current.rightButton.isPressed;
+        bool rightReleasedFrame = Mouse.current.rightButton.wasReleasedThisFrame;
 
-        if (leftHeld)
+        if (rightHeld)
         {
             _beamTime += Time.deltaTime;
             float cost = (baseCostPerSecond + costRampFactor * _beamTime) * Time.deltaTime;
@@ -135,7 +135,7 @@ public class InfernoBeamSpell : MonoBehaviour
             }
         }
 
-        if (leftReleasedFrame)
+        if (rightReleasedFrame)
         {
             StopChanneling();
         }

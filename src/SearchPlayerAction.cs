@@ -61,12 +61,12 @@ public class SearchPlayerAction : Action
         foreach (Flankpoint fp in flankpoints)
         {
             float distance = Vector3.Distance(currentPos, fp.transform.position);
-            float tempValue = fp.flankValue * 5f - distance;
-            bool temp = !Physics.CheckSphere(fp.transform.position, 1.5f);
+            float pointValue = fp.flankValue * 5f - distance;
+            bool isClear = !Physics.CheckSphere(fp.transform.position, 1.5f);
 
-            if (tempValue > flankValue && temp)
+            if (pointValue > flankValue && isClear)
             {
-                flankValue = tempValue;
+                flankValue = pointValue;
                 flankPointPos = fp.transform.position;
             }
         }
