@@ -5,7 +5,7 @@ using UnityEngine.Serialization;
 public class PlayerIsInMeleeRange : MonoBehaviour
 {
     private float _attackTriggerDistance;
-    private float _battonRaiseTriggerRange;
+    private float _batonRaiseTriggerRange;
 
     private Transform playerPosition;
     public Transform attackPosition;
@@ -19,7 +19,7 @@ public class PlayerIsInMeleeRange : MonoBehaviour
     {
         if (gameObject.GetComponent<Enemy.Common.EnemyStats>() is MeleeEnemyStats stats)
         {
-            _battonRaiseTriggerRange = stats.batonRaiseTriggerRange;
+            _batonRaiseTriggerRange = stats.batonRaiseTriggerRange;
             _attackTriggerDistance = stats.attackTriggerRange;
         }
         else
@@ -34,7 +34,7 @@ public class PlayerIsInMeleeRange : MonoBehaviour
     {
         var distance = Vector3.Distance(attackPosition.transform.position, playerPosition.position);
 
-        if (distance <= _battonRaiseTriggerRange)
+        if (distance <= _batonRaiseTriggerRange)
         {
             _animationBehavior.IsInRange = true;
         }

@@ -24,7 +24,7 @@ public partial class PoliceOfficerStrafeAction : Action
 
     private float _walkSpeed;
 
-    private CooldownTimer _straveTimer;
+    private CooldownTimer _strafeTimer;
 
     protected override Status OnStart()
     {
@@ -42,11 +42,11 @@ public partial class PoliceOfficerStrafeAction : Action
     {
         Self.Value.transform.LookAt(player.Value.transform.position);
 
-        if (_straveTimer.Ready(Time.time))
+        if (_strafeTimer.Ready(Time.time))
         {
-            _straveTimer.SetLastTime(Time.time);
+            _strafeTimer.SetLastTime(Time.time);
             randomStrafeAmount = UnityEngine.Random.Range(-10f, 10f);
-            _straveTimer.SetInterval(UnityEngine.Random.Range(3f, 5f));
+            _strafeTimer.SetInterval(UnityEngine.Random.Range(3f, 5f));
         }
         
         

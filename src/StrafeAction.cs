@@ -22,7 +22,7 @@ public partial class StrafeAction : Action
 
     private NavMeshNavigator _navigator;
 
-    private float _straveInterval = 3f;
+    private float _strafeInterval = 3f;
     private float randomStrafeAmount;
 
     private CooldownTimer _strafeTimer;
@@ -34,7 +34,7 @@ public partial class StrafeAction : Action
         
         randomStrafeAmount = UnityEngine.Random.Range(-5f, 5f);
         
-        _strafeTimer = new CooldownTimer(_straveInterval);
+        _strafeTimer = new CooldownTimer(_strafeInterval);
 
         return Status.Running;
     }
@@ -48,8 +48,8 @@ public partial class StrafeAction : Action
             _strafeTimer.SetLastTime(Time.time);
             
             randomStrafeAmount = UnityEngine.Random.Range(-10f, 10f);
-            _straveInterval = UnityEngine.Random.Range(3f, 5f);
-            _strafeTimer.SetInterval(_straveInterval);
+            _strafeInterval = UnityEngine.Random.Range(3f, 5f);
+            _strafeTimer.SetInterval(_strafeInterval);
         }
 
         Strafe();

@@ -203,7 +203,7 @@ public class EnemyTests : EngineTest
         Assert.Equal(Node.Status.Running, orbiter.LastStatus);
         Assert.Equal(Node.Status.Running, strafer.LastStatus);
         var strafe = strafer.Nodes[0];
-        Assert.Equal(Get<float>(strafe, "_straveInterval"), Get<float>(Get<object>(strafe, "_strafeTimer"), "_interval"));
+        Assert.Equal(Get<float>(strafe, "_strafeInterval"), Get<float>(Get<object>(strafe, "_strafeTimer"), "_interval"));
         orbiter.SetVariableValue("ShouldCircleAroundPlayer", false);
         strafer.SetVariableValue("ShouldCircleAroundPlayer", true);
         EngineHost.Step();
