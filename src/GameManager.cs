@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour
             panTilt.TiltAxis.Value = 0f;
         }
         
-        playerInScene.transform.SetPositionAndRotation(target.transform.position, Quaternion.Euler(0f, 0f, 0f));
+        playerInScene.transform.SetPositionAndRotation(target.transform.position, Quaternion.identity);
 
          //Activate input again
         if (inputController != null)
